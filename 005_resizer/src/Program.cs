@@ -52,7 +52,7 @@ namespace resizer
                     {
                         string output = files[input];
 
-                        var image = new MagickImage(input);
+                        using var image = new MagickImage(input);
                         // A width of 0 scales to the target height and keeps the aspect ratio; the
                         // point-filter step below then forces a square of pixres pixels.
                         image.Resize(0, res);
@@ -96,7 +96,7 @@ namespace resizer
                     {
                         string output = files[input];
 
-                        var image = new MagickImage(input);
+                        using var image = new MagickImage(input);
                         image.Resize(0, res);
 
                         image.Write(output);
@@ -129,7 +129,7 @@ namespace resizer
                     {
                         string output = files[input];
 
-                        var image = new MagickImage(input);
+                        using var image = new MagickImage(input);
                         // Without IgnoreAspectRatio the image fits inside a res by res box, so
                         // non-square inputs give thumbnails smaller than res on one side.
                         image.Resize(res, res);

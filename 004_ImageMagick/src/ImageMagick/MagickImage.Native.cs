@@ -5,7 +5,7 @@ namespace ImageMagick
     /// <content>
     /// Contains the methods that read, resize, flip, rotate and write the native image.
     /// </content>
-    public sealed partial class MagickImage
+    public sealed partial class MagickImage : IDisposable
     {
         private IntPtr _Instance;
 
@@ -87,6 +87,16 @@ namespace ImageMagick
                 NativeMethods.DestroyExceptionInfo(exceptionInfo);
                 NativeMethods.DestroyImageInfo(imageInfo);
             }
+        }
+
+        /// <summary>
+        /// Frees the native image.
+        /// </summary>
+        public void Dispose()
+        {
+            if (_Instance != IntPtr.Zero)
+                NativeMethods.DestroyImage(_Instance);
+            _Instance = IntPtr.Zero;
         }
 
         // Runs a native call that makes a new image from this one, and puts the new image in its place.

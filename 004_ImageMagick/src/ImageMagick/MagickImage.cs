@@ -35,8 +35,14 @@ namespace ImageMagick
 
             // Errors are raised only after the results are inserted and the mask restored; with
             // Quiet set, warnings may not throw.
-            NativeMethods.ThrowException(exceptionInfo, Quiet);
-            NativeMethods.DestroyExceptionInfo(exceptionInfo);
+            try
+            {
+                NativeMethods.ThrowException(exceptionInfo, Quiet);
+            }
+            finally
+            {
+                NativeMethods.DestroyExceptionInfo(exceptionInfo);
+            }
 
             return separatedImages;
         }
