@@ -18,9 +18,9 @@ internal unsafe partial class Module1
 			DestroyDrawable(drawable);
 			if ((flags & 1u) != 0u)
 			{
-				delete((void*)drawable, 8ul);
+				delete(drawable, 8ul);
 			}
-			return (void*)drawable;
+			return drawable;
 		}
 
 		internal static void ReleaseImageColor(Magick.transparentImage* image)
@@ -353,9 +353,9 @@ internal unsafe partial class Module1
 			DestroyPixels(pixels);
 			if ((flags & 1u) != 0u)
 			{
-				delete((void*)pixels, 56ul);
+				delete(pixels, 56ul);
 			}
-			return (void*)pixels;
+			return pixels;
 		}
 
 		/// <summary>
@@ -399,17 +399,8 @@ internal unsafe partial class Module1
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal static bool __scrt_is_safe_for_managed_code()
 		{
-			int result;
 			// Reasons 0 and 1 report false. Only a larger value lets managed code run.
-			if (__scrt_native_dllmain_reason > 1u)
-			{
-				result = 1;
-			}
-			else
-			{
-				result = 0;
-			}
-			return result != 0;
+			return __scrt_native_dllmain_reason > 1u;
 		}
 
 		[SecuritySafeCritical]
@@ -423,19 +414,10 @@ internal unsafe partial class Module1
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal static bool ShouldRunExitCleanup()
 		{
-			int result;
 			// Cleanup is wanted in two cases: the native runtime exists but is inactive, or the
 			// per-process state exists, is inactive and native start-up never got past
 			// uninitialized.
-			if (HasNativeRuntime() && !nativeActive || HasPerProcessState() && !perProcessActive && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)
-			{
-				result = 1;
-			}
-			else
-			{
-				result = 0;
-			}
-			return result != 0;
+			return HasNativeRuntime() && !nativeActive || HasPerProcessState() && !perProcessActive && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -628,18 +610,16 @@ internal unsafe partial class Module1
 		{
 			// The slot holds a GCHandle as a 64-bit value. It must have been filled by
 			// AllocErrorHandle and not yet freed.
-			IntPtr intPtr = new IntPtr(*(long*)slot);
-			GCHandle gCHandle = (GCHandle)intPtr;
-			return (string)gCHandle.Target;
+			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
+			return (string)handle.Target;
 		}
 
 		[DebuggerStepThrough]
 		[SecurityCritical]
 		internal static GCHandleSlot* SetErrorMessage(GCHandleSlot* slot, string message)
 		{
-			IntPtr intPtr = new IntPtr(*(long*)slot);
-			GCHandle gCHandle = (GCHandle)intPtr;
-			gCHandle.Target = message;
+			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
+			handle.Target = message;
 			return slot;
 		}
 
@@ -649,9 +629,8 @@ internal unsafe partial class Module1
 		{
 			// The slot is zeroed after Free so the released handle cannot be read again through
 			// it.
-			IntPtr intPtr = new IntPtr(*(long*)slot);
-			GCHandle gCHandle = (GCHandle)intPtr;
-			gCHandle.Free();
+			GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
+			handle.Free();
 			*(long*)slot = 0L;
 		}
 
@@ -660,8 +639,7 @@ internal unsafe partial class Module1
 		internal static GCHandleSlot* AllocErrorHandle(GCHandleSlot* slot)
 		{
 			// Starts as a handle to null. SetErrorMessage fills in the target later.
-			IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-			*(void**)slot = intPtr.ToPointer();
+			*(void**)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToPointer();
 			return slot;
 		}
 
@@ -679,8 +657,7 @@ internal unsafe partial class Module1
 			// A null lockHandle yields null rather than an empty handle.
 			if (lockHandle != null)
 			{
-				IntPtr value = new IntPtr(lockHandle);
-				return (ValueType)GCHandle.FromIntPtr(value);
+				return GCHandle.FromIntPtr(new IntPtr(lockHandle));
 			}
 			return null;
 		}
@@ -698,16 +675,7 @@ internal unsafe partial class Module1
 		[return: MarshalAs(UnmanagedType.U1)]
 		internal static bool HasLockObject()
 		{
-			int num;
-			if (GetLockObject() == null)
-			{
-				num = 0;
-			}
-			else
-			{
-				num = 1;
-			}
-			return num != 0;
+			return GetLockObject() != null;
 		}
 
 		[SecurityCritical]
@@ -721,14 +689,14 @@ internal unsafe partial class Module1
 				SetStoredValue(new object());
 				lockCount = 0;
 			}
-			lockCount = lockCount + 1;
+			lockCount++;
 		}
 
 		[DebuggerStepThrough]
 		[SecurityCritical]
 		internal static void ExitLockScope()
 		{
-			lockCount = lockCount + -1;
+			lockCount--;
 			// The last exit drops the lock object, and the next EnterLockScope creates a new one.
 			if (lockCount == 0)
 			{
@@ -801,7 +769,7 @@ internal unsafe partial class Module1
 		internal static int _initatexit_m()
 		{
 			int result = 0;
-			if (EnsureLockObject() == true)
+			if (EnsureLockObject())
 			{
 				// 256 bytes hold 32 entries of 8-byte function pointers, which matches the list
 				// size of 32. Begin equal to end marks an empty list. The pointers are stored in
@@ -819,7 +787,7 @@ internal unsafe partial class Module1
 		[DebuggerStepThrough]
 		internal static int _initatexit_app_domain()
 		{
-			if (EnsureLockObject() == true)
+			if (EnsureLockObject())
 			{
 				IntPtr intPtr = Marshal.AllocHGlobal(256);
 				__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());

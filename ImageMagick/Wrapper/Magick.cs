@@ -13,7 +13,7 @@ namespace ImageMagick.Wrapper
         // A null blob or a zero length gives null, not an empty array. Convert.ToInt32 throws
         // OverflowException when the length exceeds int.MaxValue.
         ulong length = global::Module1.Length(value);
-        if (length != 0l)
+        if (length != 0)
         {
           byte[] bytes = new byte[System.Convert.ToInt32(length)];
           var ptr = new IntPtr(global::Module1.GetData(value));
