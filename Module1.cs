@@ -540,10 +540,6 @@ internal unsafe partial class Module1
 			{
 				ThrowNestedLoadFailure(innerException, nestedException);
 			}
-			catch
-			{
-				ThrowNestedLoadFailure(innerException, null);
-			}
 		}
 
 		[SecurityCritical]
@@ -591,17 +587,9 @@ internal unsafe partial class Module1
 				{
 					HandleRegistrationFailure(support, exception);
 				}
-				// Both paths end by throwing a load exception that carries the stage message and
-				// the original exception.
+				// Counted or not, it ends by throwing a load exception that carries the stage
+				// message and the original exception.
 				ThrowLoadFailureWithInner(GetErrorMessage((GCHandleSlot*)support), exception);
-			}
-			catch
-			{
-				if (counted)
-				{
-					HandleRegistrationFailure(support, null);
-				}
-				ThrowLoadFailureWithInner(GetErrorMessage((GCHandleSlot*)support), null);
 			}
 		}
 
